@@ -218,7 +218,6 @@ namespace FilrPropertySheet
                 this.isRoot = isRoot;
 
                 _model = FilrClientLib.FilrClientEntry.Instance;
-                rootFilesCollections = new ObservableCollection<FileListCollections>();
 
                 this.imageSource = FilrLib.FilrStrings.HomeFolder;
                 this.firstHeaderText = FilrLib.FilrStrings.strNovellFilr;
