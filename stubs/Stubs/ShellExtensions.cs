@@ -35,7 +35,7 @@ namespace ShellExtensions.PropertySheet
         /// The call the host makes: every page when the sheet can be shown as a whole, else each
         /// page that accepts the selection.
         /// </summary>
-        internal IEnumerable<PropertyPage> GetPagesToShow()
+        internal List<PropertyPage> GetPagesToShow()
         {
             bool showAll = CanShowSheet();
             return CreatePages().Where(page => showAll || page.CanShowPropertyPage(this)).ToList();
