@@ -99,9 +99,10 @@ namespace FilrClientLib
         public Image GetUserAvatar(string userId, FilrAPI.AvatarImageOptions options)
         {
             string folder = Environment.GetEnvironmentVariable("FILR_AVATARS");
-            if (folder != null && File.Exists(Path.Combine(folder, userId + ".png")))
+            string file = folder == null ? null : Path.Combine(folder, userId + ".png");
+            if (File.Exists(file))
             {
-                return Image.FromFile(Path.Combine(folder, userId + ".png"));
+                return Image.FromFile(file);
             }
             return options == FilrAPI.AvatarImageOptions.AvatarDefaultImage ? new Bitmap(48, 48) : null;
         }
