@@ -31,13 +31,13 @@ namespace FilrPropertySheet
         public string ImageSource
         {
             get { return imageSource; }
-            set { imageSource = "my_files"; NotifyPropertyChanged("FileNameValue"); }
+            set { imageSource = value; NotifyPropertyChanged("ImageSource"); }
         }
 
         public string FileNameValue
         {
             get { return fileName; }
-            set { fileName = "My Files"; NotifyPropertyChanged("FileNameValue"); }
+            set { fileName = value; NotifyPropertyChanged("FileNameValue"); }
         }
 
         public ulong TotalSizeValue
@@ -219,9 +219,9 @@ namespace FilrPropertySheet
 
                 _model = FilrClientLib.FilrClientEntry.Instance;
 
-                this.imageSource = FilrLib.FilrStrings.HomeFolder;
-                this.firstHeaderText = FilrLib.FilrStrings.strNovellFilr;
-                this.secondHeaderText = Properties.Resources.strRootDescription;
+                this.ImageSource = FilrLib.FilrStrings.HomeFolder;
+                this.FirstHeaderText = FilrLib.FilrStrings.strNovellFilr;
+                this.SecondHeaderText = Properties.Resources.strRootDescription;
                 FilrLib.FilrInfoDetails filrInfoData = new FilrLib.FilrInfoDetails();
                 List<FilrLib.LibraryItems> items = null;
 
@@ -394,7 +394,7 @@ namespace FilrPropertySheet
         {
             try
             {
-                parentPropertyPageVisibility = Visibility.Collapsed;
+                ParentPropertyPageVisibility = Visibility.Collapsed;
             }
             catch (Exception ex)
             {
