@@ -16,6 +16,7 @@ namespace FilrPropertySheet
     public partial class RootUserControl : UserControl
     {
         private RootUserControlViewModel propertyTabViewModel;
+        private static readonly FilrLog.IFilrLog _log = FilrLog.FilrLogManager.GetLogger(typeof(RootUserControl));
 
         /// <summary>
         /// Constructor
@@ -76,7 +77,7 @@ namespace FilrPropertySheet
             }
             catch (Exception e)
             {
-
+                _log.Error("Exception RootUserControl(.[{0}].):[{1}]", filePath, e.ToString());
             }
         }
     }
@@ -133,7 +134,7 @@ namespace FilrPropertySheet
             set
             {
                 modificationTime = value;
-                NotifyPropertyChanged("modificationTime");
+                NotifyPropertyChanged("ModificationTime");
             }
         }
 
@@ -360,11 +361,13 @@ namespace FilrPropertySheet
                         // Each iteration overwrites the previous one, so with several items the
                         // last item's size and time are shown. DiskSpaceSize is shown as its raw
                         // ToString text, with no unit.
-                        foreach (FilrLib.LibraryItems library in GetFileInfoItems)
-                        {
-                            totalSize = library.libraryInfoItems.DiskSpaceSize.ToString();
-                            modificationTime = library.libraryInfoItems.ModificationTime.ToString();
-                        }
+                        // With no items the time stays null, and the rows stay blank.
+                        if (GetFileInfoItems != null)
+                            foreach (FilrLib.LibraryItems library in GetFileInfoItems)
+                            {
+                                totalSize = library.libraryInfoItems.DiskSpaceSize.ToString();
+                                modificationTime = library.libraryInfoItems.ModificationTime.ToString();
+                            }
                     }
                     else
                     {
@@ -377,75 +380,16 @@ namespace FilrPropertySheet
 
                     // Any time text containing "1969" is replaced by the current local time in
                     // MM/dd/yyyy hh:mm:ss tt form, a 12-hour clock with an AM/PM designator.
-                    if (modificationTime.Contains("1969"))
+                    if (modificationTime != null && modificationTime.Contains("1969"))
                     {
                         modificationTime = DateTime.Now.ToString("MM/dd/yyyy hh:mm:ss tt");
                     }
-                    string FilePathString = string.Empty;
-                    // Counts and sizes are taken from the backend location, not the merged view
-                    // path shown in Explorer. A failed conversion is only logged, and the branch
-                    // below then depends on whether FilePathString names an existing directory.
-                    bool result = FilrAPILib.FilrAPI.ConvertMergedViewPathtoBackendPath(Filepath, out FilePathString);
-                    if (!result)
-                    {
-                        _log.Error("FilrAPI::ConvertMergedViewPathtoBackendPath (.[{0}].) failed", Filepath);
-                    }
-
-                    if (System.IO.Directory.Exists(FilePathString))
-                    {
-                        int fileCount = 0;
-                        int folderCount = 0;
-
-                        // This whole-tree scan runs inside the dispatcher delegate, on the UI
-                        // thread.
-                        string[] files = System.IO.Directory.GetFiles(FilePathString, "*.*", System.IO.SearchOption.AllDirectories);
-                        long sizeOnDisk = 0;
-                        foreach (string file in files)
-                        {
-                            System.IO.FileInfo fileInfo = new System.IO.FileInfo(file);
-                            // Sums logical file lengths, including desktop.ini files. For example,
-                            // files of 1000 and 2500 bytes give "3500", shown without a unit or
-                            // digit grouping.
-                            sizeOnDisk += fileInfo.Length;
-                        }
-
-                        var filesEnumerable = System.IO.Directory.EnumerateFiles(FilePathString, "*.*", System.IO.SearchOption.AllDirectories);
-                        foreach (var file in filesEnumerable)
-                        {
-                            // A substring test on the full path. It is case-sensitive, so
-                            // "Desktop.ini" is still counted. Excluded files still count toward
-                            // sizeOnDisk.
-                            if (!file.Contains("desktop.ini"))
-                                fileCount++;
-                        }
-
-                        // Counts subfolders at every depth. The selected folder itself is not
-                        // included.
-                        var folderEnumerable = System.IO.Directory.EnumerateDirectories(FilePathString, "*.*", System.IO.SearchOption.AllDirectories);
-                        foreach (var folder in folderEnumerable)
-                        {
-                            folderCount++;                          
-                        }
-                        // With the English resources, 3 folders and 12 files render as "3
-                        // folder(s), 12 file(s)" through the two Runs in the XAML.
-                        totalFolderCounts = folderCount.ToString() + " " + Resources.StringFolders;
-                        totalFileCounts = fileCount.ToString() + " " + Resources.StringFiles;
-                        totalSizeOnDisk = sizeOnDisk.ToString();
-                    }
-                    else
-                    {
-                        // With no backend directory the rows show zeros. The size text "0.00"
-                        // differs in form from the integer byte count above.
-                        totalSizeOnDisk = "0.00";
-                        totalFolderCounts = "0 " + Resources.StringFolders;
-                        totalFileCounts = "0 " + Resources.StringFiles;
-                    }
-
-                    // The fields above were written directly, with no change notifications.
+                    // The fields above, and those the worker filled, were written directly, with no
+                    // change notifications.
                     // Assigning DataContext last makes every binding read the getters once, so
                     // this must stay after all fields are set.
                     this.RootUserControl.DataContext = this;
-                    rootPropertyPageVisibility = Visibility.Collapsed;
+                    RootPropertyPageVisibility = Visibility.Collapsed;
                 }));
 
             }
@@ -480,6 +424,66 @@ namespace FilrPropertySheet
                     {
                         _log.Error("FilrClientEntry::GetFileInfoDetails(.[{0}].) failed", filepath);
                     }
+                }
+
+                string FilePathString = string.Empty;
+                // Counts and sizes are taken from the backend location, not the merged view
+                // path shown in Explorer. A failed conversion is only logged, and the branch
+                // below then depends on whether FilePathString names an existing directory.
+                bool converted = FilrAPILib.FilrAPI.ConvertMergedViewPathtoBackendPath(Filepath, out FilePathString);
+                if (!converted)
+                {
+                    _log.Error("FilrAPI::ConvertMergedViewPathtoBackendPath (.[{0}].) failed", Filepath);
+                }
+
+                if (System.IO.Directory.Exists(FilePathString))
+                {
+                    int fileCount = 0;
+                    int folderCount = 0;
+
+                    // This whole-tree scan runs on the worker thread, and an exception from it is
+                    // logged by the catch below.
+                    string[] files = System.IO.Directory.GetFiles(FilePathString, "*.*", System.IO.SearchOption.AllDirectories);
+                    long sizeOnDisk = 0;
+                    foreach (string file in files)
+                    {
+                        System.IO.FileInfo fileInfo = new System.IO.FileInfo(file);
+                        // Sums logical file lengths, including desktop.ini files. For example,
+                        // files of 1000 and 2500 bytes give "3500", shown without a unit or
+                        // digit grouping.
+                        sizeOnDisk += fileInfo.Length;
+                    }
+
+                    var filesEnumerable = System.IO.Directory.EnumerateFiles(FilePathString, "*.*", System.IO.SearchOption.AllDirectories);
+                    foreach (var file in filesEnumerable)
+                    {
+                        // A substring test on the full path. It is case-sensitive, so
+                        // "Desktop.ini" is still counted. Excluded files still count toward
+                        // sizeOnDisk.
+                        if (!file.Contains("desktop.ini"))
+                            fileCount++;
+                    }
+
+                    // Counts subfolders at every depth. The selected folder itself is not
+                    // included.
+                    var folderEnumerable = System.IO.Directory.EnumerateDirectories(FilePathString, "*.*", System.IO.SearchOption.AllDirectories);
+                    foreach (var folder in folderEnumerable)
+                    {
+                        folderCount++;                          
+                    }
+                    // With the English resources, 3 folders and 12 files render as "3
+                    // folder(s), 12 file(s)" through the two Runs in the XAML.
+                    totalFolderCounts = folderCount.ToString() + " " + Resources.StringFolders;
+                    totalFileCounts = fileCount.ToString() + " " + Resources.StringFiles;
+                    totalSizeOnDisk = sizeOnDisk.ToString();
+                }
+                else
+                {
+                    // With no backend directory the rows show zeros. The size text "0.00"
+                    // differs in form from the integer byte count above.
+                    totalSizeOnDisk = "0.00";
+                    totalFolderCounts = "0 " + Resources.StringFolders;
+                    totalFileCounts = "0 " + Resources.StringFiles;
                 }
 
                 RootPropertyPageVisibility = Visibility.Collapsed;
