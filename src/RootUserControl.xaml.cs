@@ -361,7 +361,7 @@ namespace FilrPropertySheet
                         // Each iteration overwrites the previous one, so with several items the
                         // last item's size and time are shown. DiskSpaceSize is shown as its raw
                         // ToString text, with no unit.
-                        // With no items the time stays null, and the rows stay blank.
+                        // With no items the time and size stay null, and their values show blank.
                         if (GetFileInfoItems != null)
                             foreach (FilrLib.LibraryItems library in GetFileInfoItems)
                             {
