@@ -1,7 +1,6 @@
 using FilrAPILib;
 using FilrClientLib;
 using FilrPropertySheet.Properties;
-using ShellExtensions;
 using ShellExtensions.PropertySheet;
 using System;
 using System.ComponentModel;
@@ -49,7 +48,7 @@ namespace FilrPropertySheet
         /// <param name="parent">Parent property sheet</param>
         protected override void OnPropertyPageInitialised(IntPtr parentHandle, PropertySheet parent)
         {
-            filePath = (parent as ShellExtInitServer).SelectedItemPaths.First();
+            filePath = parent.SelectedItemPaths.First();
             // The details are read from the backend location, not the merged view path shown in
             // Explorer. Without one, the values stay empty.
             string backendPath = string.Empty;
@@ -78,7 +77,7 @@ namespace FilrPropertySheet
             {
                 // As in RootPropertyPage, only the first selected item counts, and both sides are
                 // lower-cased.
-                filePath = (parent as ShellExtInitServer).SelectedItemPaths.First();
+                filePath = parent.SelectedItemPaths.First();
                 string filrDirectory = FilrClientEntry.Instance.GetCurrentUserFilrDirectory().ToLower();
                 result = File.Exists(filePath)
                     && filePath.ToLower().StartsWith(filrDirectory.TrimEnd(Path.DirectorySeparatorChar) + Path.DirectorySeparatorChar);

@@ -4,8 +4,6 @@ using System.ComponentModel;
 using System.IO;
 using System.Windows;
 using System.Collections.ObjectModel;
-using System.Runtime.Remoting.Contexts;
-using System.Windows.Controls;
 
 namespace FilrPropertySheet
 {

@@ -1,9 +1,5 @@
-using System.Collections.Generic;
 using System.ComponentModel;
-using System.Configuration.Install;
-using System.Reflection;
 using System.Runtime.InteropServices;
-using System.Security;
 
 namespace FilrPropertySheet
 {

@@ -1,18 +1,10 @@
-using FilrAPILib;
 using FilrClientLib;
-using FilrCmnLib;
-using FilrLib;
-using FilrLog;
 using FilrPropertySheet.Properties;
-using ShellExtensions;
 using ShellExtensions.PropertySheet;
 using System;
 using System.ComponentModel;
 using System.IO;
 using System.Linq;
-using System.Windows;
-using System.Windows.Controls;
-using System.Windows.Forms;
 using System.Windows.Forms.Integration;
 using System.Xml;
 
@@ -63,12 +55,12 @@ namespace FilrPropertySheet
                 }
                 else
                 {
-                    this.PageTitle = (string)Resources.TabText;
+                    this.PageTitle = Resources.TabText;
                 }
             }
             catch
             {
-                this.PageTitle = (string)Resources.TabText;
+                this.PageTitle = Resources.TabText;
             }
             elhost = new ElementHost();
             // Initial host size. The root-folder branch below enlarges it to 340x450 for
@@ -85,7 +77,7 @@ namespace FilrPropertySheet
         {
             // Only the first selected item is considered, so a multi-selection is judged by that
             // path alone.
-            filePath = (parent as ShellExtInitServer).SelectedItemPaths.First();
+            filePath = parent.SelectedItemPaths.First();
             fileName = Path.GetFileName(filePath);
             // ValidateFilrPath also sets isRoot and directoryName, so it must run before the
             // branch that reads them.
@@ -120,7 +112,7 @@ namespace FilrPropertySheet
             bool result = false;
             if (parent != null)
             {
-                filePath = (parent as ShellExtInitServer).SelectedItemPaths.First();
+                filePath = parent.SelectedItemPaths.First();
                 fileName = Path.GetFileName(filePath);
                 if (ValidateFilrPath())
                     result = true;

@@ -43,8 +43,8 @@ namespace FilrPropertySheet
                 // description and icon stay empty while the data rows still load.
                 if (directory.Equals(FilrStrings.MyFilesString))
                 {
-                    this.tbFirstHeader.Text = (string)Properties.Resources.MyFiles;
-                    this.tbSecondHeader.Text = (string)Properties.Resources.MyfilesHeader;
+                    this.tbFirstHeader.Text = Properties.Resources.MyFiles;
+                    this.tbSecondHeader.Text = Properties.Resources.MyfilesHeader;
                     this.fileDescription.Text = Properties.Resources.MyFilesDescription;
                     // Relative pack URI into this assembly. The image must be compiled in as a
                     // Resource for the BitmapImage to load.
@@ -53,24 +53,24 @@ namespace FilrPropertySheet
                 else if (directory.Equals(FilrStrings.SharedWithMeString))
                 {
 
-                    this.tbFirstHeader.Text = (string)Properties.Resources.SharedWithMe;
-                    this.tbSecondHeader.Text = (string)Properties.Resources.SharedWithMeHeader;
+                    this.tbFirstHeader.Text = Properties.Resources.SharedWithMe;
+                    this.tbSecondHeader.Text = Properties.Resources.SharedWithMeHeader;
                     this.fileDescription.Text = Properties.Resources.SharedwithMeDescription;
                     this.imgIcon.Source = new BitmapImage(new Uri("/FilrPropertySheet;component/Images/FilrInfo_SharedWithMe.png", UriKind.Relative));
                 }
                 else if (directory.Equals(FilrStrings.NetFoldersString))
                 {
 
-                    this.tbFirstHeader.Text = (string)Properties.Resources.NetFolders;
-                    this.tbSecondHeader.Text = (string)Properties.Resources.NetFoldersHeaders;
+                    this.tbFirstHeader.Text = Properties.Resources.NetFolders;
+                    this.tbSecondHeader.Text = Properties.Resources.NetFoldersHeaders;
                     this.fileDescription.Text = Properties.Resources.NetFolderDescrption;
                     this.imgIcon.Source = new BitmapImage(new Uri("/FilrPropertySheet;component/Images/FilrInfo_NetFolder.png", UriKind.Relative));
                 }
                 else if (directory.Equals(FilrStrings.PublicFolders))
                 {
 
-                    this.tbFirstHeader.Text = (string)Properties.Resources.PublicFolder;
-                    this.tbSecondHeader.Text = (string)Properties.Resources.PublicHeaders;
+                    this.tbFirstHeader.Text = Properties.Resources.PublicFolder;
+                    this.tbSecondHeader.Text = Properties.Resources.PublicHeaders;
                     this.fileDescription.Text = Properties.Resources.PublicDescription;
                     this.imgIcon.Source = new BitmapImage(new Uri("/FilrPropertySheet;component/Images/FilrInfo_Public.png", UriKind.Relative));
                 }

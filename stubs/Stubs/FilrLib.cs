@@ -40,11 +40,3 @@ namespace FilrLib
         public DateTime ModificationTime;
     }
 }
-
-namespace FilrCmnLib
-{
-    // The property pages import this namespace but use none of its types.
-    internal static class Unused
-    {
-    }
-}
