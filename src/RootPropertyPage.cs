@@ -31,27 +31,23 @@ namespace FilrPropertySheet
         {
             InitializeComponent();
             string appDataPath = Environment.GetFolderPath(Environment.SpecialFolder.LocalApplicationData);
-            string Novell = "Novell";
-            string Filr = "Filr";
-
-            string Cache = @"Cache\Branding";
 
             // The branding file is under the user's local application data folder. If the file is
             // absent, the localized tab text is used as the title.
-            string cacheLocation = appDataPath + @"\" + Novell + @"\" + Filr + @"\" + Cache;
-            string xmlFile = cacheLocation + @"\" + "FilrBranding.xml";
+            string cacheLocation = appDataPath + @"\Novell\Filr\Cache\Branding";
+            string xmlFile = cacheLocation + @"\FilrBranding.xml";
             try
             {
                 if (File.Exists(xmlFile))
                 {
                     XmlDocument xmlDoc = new XmlDocument();
                     xmlDoc.Load(xmlFile);
-                    XmlNodeList CompanyName = xmlDoc.GetElementsByTagName("CompanyName");
+                    XmlNodeList companyNames = xmlDoc.GetElementsByTagName("CompanyName");
                     // Only the first CompanyName element is used. A missing element or an
                     // unreadable file throws, and the catch below falls back to the resource
                     // title.
-                    String xmlCompany = CompanyName[0].InnerText;
-                    PageTitle = xmlCompany + " " + "Filr";
+                    String xmlCompany = companyNames[0].InnerText;
+                    PageTitle = xmlCompany + " Filr";
                 }
                 else
                 {
@@ -84,7 +80,7 @@ namespace FilrPropertySheet
             if (!ValidateFilrPath())
                 return;
 
-            if (isRoot == true)
+            if (isRoot)
             {
 
                 ParentUserControl userControl = new ParentUserControl(filePath, isRoot);
@@ -96,8 +92,8 @@ namespace FilrPropertySheet
             {
                 // directoryName.ToString() passes the enum member name, which RootUserControl
                 // compares against FilrStrings constants.
-                RootUserControl UserControl = new RootUserControl(filePath, isRoot, directoryName.ToString());
-                elhost.Child = UserControl;
+                RootUserControl userControl = new RootUserControl(filePath, isRoot, directoryName.ToString());
+                elhost.Child = userControl;
             }
             this.Controls.Add(elhost);
         }
