@@ -89,22 +89,18 @@ namespace FilrPropertySheet.Converter
                 // Numeric strings are parsed with the binding culture's separators.
                 double size = System.Convert.ToDouble(value, culture);
 
-                string strSize = null;
-                double temp = size / 1024;
-                if (temp > 1024)
+                double kb = size / 1024;
+                if (kb > 1024)
                 {
-                    double mb = temp / 1024;
+                    double mb = kb / 1024;
                     if (mb > 1024)
                     {
                         double gb = mb / 1024;
-                        strSize = gb.ToString("0.00") + " " + Properties.Resources.SizeInGB;
-                        return strSize;
+                        return gb.ToString("0.00") + " " + Properties.Resources.SizeInGB;
                     }
-                    strSize = mb.ToString("0.00") + " " + Properties.Resources.SizeInMB;
-                    return strSize;
+                    return mb.ToString("0.00") + " " + Properties.Resources.SizeInMB;
                 }
-                strSize = temp.ToString("0.00") + " " + Properties.Resources.SizeInKB;
-                return strSize;
+                return kb.ToString("0.00") + " " + Properties.Resources.SizeInKB;
             }
             catch (Exception)
             {
