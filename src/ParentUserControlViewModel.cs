@@ -177,11 +177,11 @@ namespace FilrPropertySheet
         /// still add to the byte total. Exceptions from the walk are not caught here; they end the
         /// caller's loop, and rows already queued stay.
         /// </summary>
-        void CalculateFilesFolderCount(string filrStringBackendPath, out int filesCount, out int foldersCount, out long length)
+        void CalculateFilesFolderCount(string backendPath, out int filesCount, out int foldersCount, out long length)
         {
             filesCount = 0;
             foldersCount = 0;
-            var files = Directory.GetFiles(filrStringBackendPath, "*.*", SearchOption.AllDirectories);
+            var files = Directory.GetFiles(backendPath, "*.*", SearchOption.AllDirectories);
             length = 0;
             foreach (var name in files)
             {
@@ -189,16 +189,16 @@ namespace FilrPropertySheet
                 // Add file sizes.
                 length = length + info.Length;
             }
-            var getallFiles = Directory.EnumerateFiles(filrStringBackendPath, "*.*", SearchOption.AllDirectories);
-            foreach (var name in getallFiles)
+            var allFiles = Directory.EnumerateFiles(backendPath, "*.*", SearchOption.AllDirectories);
+            foreach (var name in allFiles)
             {
                 if (!name.Contains("desktop.ini"))
                 {
                     filesCount++;
                 }
             }
-            var getallFolders = Directory.EnumerateDirectories(filrStringBackendPath, "*.*", SearchOption.AllDirectories);
-            foreach (var name in getallFolders)
+            var allFolders = Directory.EnumerateDirectories(backendPath, "*.*", SearchOption.AllDirectories);
+            foreach (var name in allFolders)
             {
                 foldersCount++;
             }
@@ -220,15 +220,14 @@ namespace FilrPropertySheet
                 this.ImageSource = FilrLib.FilrStrings.HomeFolder;
                 this.FirstHeaderText = FilrLib.FilrStrings.strNovellFilr;
                 this.SecondHeaderText = Properties.Resources.strRootDescription;
-                FilrLib.FilrInfoDetails filrInfoData = new FilrLib.FilrInfoDetails();
-                List<FilrLib.LibraryItems> items = null;
+                FilrLib.FilrInfoDetails filrInfoData;
 
                 // A failed call is only logged. The loop below still runs over whatever items the
                 // result holds.
                 bool result = _model.GetFileInfoDetails("root", isRoot, out filrInfoData);
                 if (!result)
                     _log.Error("FIlrClientEntry::GetFileInfoDetails(.[{0}].) failed", isRoot, filrInfoData);
-                items = filrInfoData.GetFileInfoItems;
+                List<FilrLib.LibraryItems> items = filrInfoData.GetFileInfoItems;
 
                 // Each item is matched by its server title. A title matching none of the four
                 // areas still gets a row with the raw title, no icon key, zero sizes, null counts
@@ -261,12 +260,12 @@ namespace FilrPropertySheet
                         {
                             int filesCount = 0;
                             int foldersCount = 0;
-                            long totatlSizeOnDisk = 0;
+                            long totalSizeOnDisk = 0;
 
-                            CalculateFilesFolderCount(filrBackendPath, out filesCount, out foldersCount, out totatlSizeOnDisk);
+                            CalculateFilesFolderCount(filrBackendPath, out filesCount, out foldersCount, out totalSizeOnDisk);
                             flc.totalFilesCount = filesCount + " " + Properties.Resources.StringFiles;
                             flc.totalFoldersCount = foldersCount + " " + Properties.Resources.StringFolders;
-                            flc.totalSizeOnDisk = (ulong)totatlSizeOnDisk;
+                            flc.totalSizeOnDisk = (ulong)totalSizeOnDisk;
                         }
                         else
                         {
@@ -291,12 +290,12 @@ namespace FilrPropertySheet
                         {
                             int filesCount = 0;
                             int foldersCount = 0;
-                            long totatlSizeOnDisk = 0;
+                            long totalSizeOnDisk = 0;
 
-                            CalculateFilesFolderCount(filrBackendPath, out filesCount, out foldersCount, out totatlSizeOnDisk);
+                            CalculateFilesFolderCount(filrBackendPath, out filesCount, out foldersCount, out totalSizeOnDisk);
                             flc.totalFilesCount = filesCount + " " + Properties.Resources.StringFiles;
                             flc.totalFoldersCount = foldersCount + " " + Properties.Resources.StringFolders;
-                            flc.totalSizeOnDisk = (ulong)totatlSizeOnDisk;
+                            flc.totalSizeOnDisk = (ulong)totalSizeOnDisk;
                         }
                         else
                         {
@@ -319,12 +318,12 @@ namespace FilrPropertySheet
                         {
                             int filesCount = 0;
                             int foldersCount = 0;
-                            long totatlSizeOnDisk = 0;
+                            long totalSizeOnDisk = 0;
 
-                            CalculateFilesFolderCount(filrBackendPath, out filesCount, out foldersCount, out totatlSizeOnDisk);
+                            CalculateFilesFolderCount(filrBackendPath, out filesCount, out foldersCount, out totalSizeOnDisk);
                             flc.totalFilesCount = filesCount + " " + Properties.Resources.StringFiles;
                             flc.totalFoldersCount = foldersCount + " " + Properties.Resources.StringFolders;
-                            flc.totalSizeOnDisk = (ulong)totatlSizeOnDisk;
+                            flc.totalSizeOnDisk = (ulong)totalSizeOnDisk;
                         }
                         else
                         {
@@ -351,12 +350,12 @@ namespace FilrPropertySheet
                         {
                             int filesCount = 0;
                             int foldersCount = 0;
-                            long totatlSizeOnDisk = 0;
+                            long totalSizeOnDisk = 0;
 
-                            CalculateFilesFolderCount(filrBackendPath, out filesCount, out foldersCount, out totatlSizeOnDisk);
+                            CalculateFilesFolderCount(filrBackendPath, out filesCount, out foldersCount, out totalSizeOnDisk);
                             flc.totalFilesCount = filesCount + " " + Properties.Resources.StringFiles;
                             flc.totalFoldersCount = foldersCount + " " + Properties.Resources.StringFolders;
-                            flc.totalSizeOnDisk = (ulong)totatlSizeOnDisk;
+                            flc.totalSizeOnDisk = (ulong)totalSizeOnDisk;
                         }
                         else
                         {
