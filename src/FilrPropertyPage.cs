@@ -51,7 +51,7 @@ namespace FilrPropertySheet
             filePath = parent.SelectedItemPaths.First();
             // The details are read from the backend location, not the merged view path shown in
             // Explorer. Without one, the values stay empty.
-            string backendPath = string.Empty;
+            string backendPath;
             if (!FilrAPI.ConvertMergedViewPathtoBackendPath(filePath, out backendPath))
             {
                 _log.Error("FilrAPI::ConvertMergedViewPathtoBackendPath (.[{0}].) failed", filePath);

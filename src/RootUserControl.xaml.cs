@@ -91,7 +91,7 @@ namespace FilrPropertySheet
         //Model
         private FilrClientEntry _model;
         FilrLib.FilrInfoDetails filrInfoDetailsItems;
-        List<FilrLib.LibraryItems> GetFileInfoItems;
+        List<FilrLib.LibraryItems> fileInfoItems;
         private String Filepath;
         private String binder;
         public RootUserControl RootUserControl;
@@ -306,20 +306,20 @@ namespace FilrPropertySheet
         /// </summary>
         /// <param name="filepath">Selected File path</param>
         /// <param name="binder">Which directory the Directory belongs to</param>
-        /// <param name="UserControl">User Control for the Root Property page</param>
-        public RootUserControlViewModel(String filepath, String binder, RootUserControl UserControl)
+        /// <param name="userControl">User Control for the Root Property page</param>
+        public RootUserControlViewModel(String filepath, String binder, RootUserControl userControl)
         {
             try
             {
 
                 this.binder = binder;
                 this.Filepath = filepath;
-                this.RootUserControl = UserControl;
+                this.RootUserControl = userControl;
                 rootPropertyPageVisibility = Visibility.Visible;
 
                 //Background worker initialization 
                 filrInfoDetailsItems = new FilrLib.FilrInfoDetails();
-                GetFileInfoItems = null;
+                fileInfoItems = null;
 
                 // DoWork replaces filrInfoDetailsItems through its out parameter. For net folders
                 // no call is made, so the completed handler reads the empty instance created
@@ -354,7 +354,7 @@ namespace FilrPropertySheet
                 this.RootUserControl.Dispatcher.BeginInvoke(new Action(() =>
                 {
                     imageSource = binder;
-                    GetFileInfoItems = filrInfoDetailsItems.GetFileInfoItems;
+                    fileInfoItems = filrInfoDetailsItems.GetFileInfoItems;
 
                     if (!binder.Equals(FilrLib.FilrStrings.NetFoldersString))
                     {
@@ -362,8 +362,8 @@ namespace FilrPropertySheet
                         // last item's size and time are shown. DiskSpaceSize is shown as its raw
                         // ToString text, with no unit.
                         // With no items the time and size stay null, and their values show blank.
-                        if (GetFileInfoItems != null)
-                            foreach (FilrLib.LibraryItems library in GetFileInfoItems)
+                        if (fileInfoItems != null)
+                            foreach (FilrLib.LibraryItems library in fileInfoItems)
                             {
                                 totalSize = library.libraryInfoItems.DiskSpaceSize.ToString();
                                 modificationTime = library.libraryInfoItems.ModificationTime.ToString();
@@ -414,7 +414,6 @@ namespace FilrPropertySheet
                 // for them.
                 if (!binder.Equals(FilrLib.FilrStrings.NetFoldersString))
                 {
-                    _model = FilrClientEntry.Instance;
                     // A false result is only logged. The completed handler still runs with
                     // whatever object the out parameter returned.
                     bool result = _model.GetFileInfoDetails(binder, false, out filrInfoDetailsItems);
@@ -426,24 +425,24 @@ namespace FilrPropertySheet
                     }
                 }
 
-                string FilePathString = string.Empty;
+                string backendPath;
                 // Counts and sizes are taken from the backend location, not the merged view
                 // path shown in Explorer. A failed conversion is only logged, and the branch
-                // below then depends on whether FilePathString names an existing directory.
-                bool converted = FilrAPILib.FilrAPI.ConvertMergedViewPathtoBackendPath(Filepath, out FilePathString);
+                // below then depends on whether backendPath names an existing directory.
+                bool converted = FilrAPILib.FilrAPI.ConvertMergedViewPathtoBackendPath(Filepath, out backendPath);
                 if (!converted)
                 {
                     _log.Error("FilrAPI::ConvertMergedViewPathtoBackendPath (.[{0}].) failed", Filepath);
                 }
 
-                if (System.IO.Directory.Exists(FilePathString))
+                if (System.IO.Directory.Exists(backendPath))
                 {
                     int fileCount = 0;
                     int folderCount = 0;
 
                     // This whole-tree scan runs on the worker thread, and an exception from it is
                     // logged by the catch below.
-                    string[] files = System.IO.Directory.GetFiles(FilePathString, "*.*", System.IO.SearchOption.AllDirectories);
+                    string[] files = System.IO.Directory.GetFiles(backendPath, "*.*", System.IO.SearchOption.AllDirectories);
                     long sizeOnDisk = 0;
                     foreach (string file in files)
                     {
@@ -454,7 +453,7 @@ namespace FilrPropertySheet
                         sizeOnDisk += fileInfo.Length;
                     }
 
-                    var filesEnumerable = System.IO.Directory.EnumerateFiles(FilePathString, "*.*", System.IO.SearchOption.AllDirectories);
+                    var filesEnumerable = System.IO.Directory.EnumerateFiles(backendPath, "*.*", System.IO.SearchOption.AllDirectories);
                     foreach (var file in filesEnumerable)
                     {
                         // A substring test on the full path. It is case-sensitive, so
@@ -466,7 +465,7 @@ namespace FilrPropertySheet
 
                     // Counts subfolders at every depth. The selected folder itself is not
                     // included.
-                    var folderEnumerable = System.IO.Directory.EnumerateDirectories(FilePathString, "*.*", System.IO.SearchOption.AllDirectories);
+                    var folderEnumerable = System.IO.Directory.EnumerateDirectories(backendPath, "*.*", System.IO.SearchOption.AllDirectories);
                     foreach (var folder in folderEnumerable)
                     {
                         folderCount++;                          
